@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class HUDFPS : MonoBehaviour
+{
+	private float deltaTime = 0.0f;
+
+	void Update()
+	{
+		// Moving average: each frame moves 10% of the way toward the latest frame time, which
+		// smooths out spikes.
+		deltaTime += (Time.deltaTime - deltaTime) * 0.1f;
+	}
+
+	void OnGUI()
+	{
+		int w = Screen.width;
+		int h = Screen.height;
+
+		GUIStyle style = new GUIStyle();
+
+		Rect rect = new Rect(0, 0, w, h * 2 / 100);
+		style.alignment = TextAnchor.UpperLeft;
+		// Sizes scale with screen height. On a 1080-pixel screen the font is 43 px.
+		style.fontSize = h * 4 / 100;
+		style.normal.textColor = new Color(0.0f, 0.0f, 0.5f, 1.0f);
+
+		float msec = deltaTime * 1000.0f;
+		float fps = 1.0f / deltaTime;
+		string text = string.Format("{0:0.0} ms ({1:0.} fps)", msec, fps);
+		GUI.Label(rect, text, style);
+	}
+}
