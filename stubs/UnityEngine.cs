@@ -153,8 +153,11 @@ namespace UnityEngine
 					values = new Dictionary<string, string> ();
 					if (File.Exists (file))
 						foreach (string line in File.ReadAllLines (file))
-							if (line.Contains ('='))
-								values [line.Split ('=') [0].Trim ()] = line.Substring (line.IndexOf ('=') + 1).Trim ();
+						{
+							int equals = line.IndexOf ('=');
+							if (equals > 0)
+								values [line.Substring (0, equals).Trim ()] = line.Substring (equals + 1).Trim ();
+						}
 				}
 				return values;
 			}
@@ -212,25 +215,27 @@ namespace UnityEngine
 				}
 			if (Time.timeScale > 0)
 			{
-				foreach (MonoBehaviour script in Live ())
-					if (script.live)
-						script.Send ("FixedUpdate");
+				Broadcast ("FixedUpdate");
 				Physics2D.Step ();
 			}
-			foreach (MonoBehaviour script in Live ())
-				if (script.live)
-					script.Send ("Update");
+			Broadcast ("Update");
 			Routine.StepAll ();
 			GUI.labels.Clear ();
-			foreach (MonoBehaviour script in Live ())
-				if (script.live)
-					script.Send ("OnGUI");
+			Broadcast ("OnGUI");
 			Input.EndFrame ();
 			if (pending >= 0)
 				Load ();
 		}
 
 		static List<MonoBehaviour> Live () => GameObject.all.SelectMany (o => o.components.OfType<MonoBehaviour> ()).Where (s => s.live).ToList ();
+
+		/// <summary>Sends the message to each script that is still active and enabled when its turn comes.</summary>
+		static void Broadcast (string method)
+		{
+			foreach (MonoBehaviour script in Live ())
+				if (script.live)
+					script.Send (method);
+		}
 
 		static void Load ()
 		{
@@ -527,7 +532,7 @@ namespace UnityEngine
 	{
 		public Vector2 size = new Vector2 (1, 1);
 
-		internal bool Live => enabled && gameObject.activeInHierarchy && !gameObject.destroyed;
+		internal bool Live => enabled && gameObject.activeInHierarchy;
 
 		internal bool Overlaps (Collider2D other)
 		{
