@@ -23,6 +23,7 @@ public class CarController : MonoBehaviour
 	{
 		if (ControllerOfGame.GameOver) {
 			CancelInvoke();
+			return;
 		}
 
 		GetComponent<AudioSource>().PlayOneShot(sndHorn[Random.Range(0, sndHorn.Length)]);

@@ -74,6 +74,7 @@ public class PlayerCollider : MonoBehaviour
 				gameObject.GetComponent<SpriteRenderer>().enabled = false;
 				gameObject.GetComponent<Collider2D>().enabled = false;
 				roadController.enabled = false;
+				roadController.StopAllCoroutines();
 				effect.SetActive(true);
 				// The remaining count, never above zero here, is saved so bought lives are used
 				// up. The stored cost is cleared too.

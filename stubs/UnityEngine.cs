@@ -469,6 +469,7 @@ namespace UnityEngine
 		public void StartCoroutine (IEnumerator routine) => Begin (routine, false);
 		public void InvokeRepeating (string methodName, float time, float repeatRate) => Begin (Repeat (methodName, time, repeatRate), true);
 		public void CancelInvoke () => Routine.all.RemoveAll (r => r.owner == this && r.invoke);
+		public void StopAllCoroutines () => Routine.all.RemoveAll (r => r.owner == this && !r.invoke);
 		public static void print (object message) => System.Console.WriteLine (message);
 
 		void Begin (IEnumerator body, bool invoke)

@@ -324,11 +324,14 @@ public class JobTests
 	{
 		Quiet ("Upgrade2Step=2");
 		SA_Singleton<GooglePlayConnection>.instance.connect ();
-		Do ("wait 1");
+		// Moving restarts the road's scoring out of step with the round's check for game over.
+		Do ("left");
+		Do ("stop");
+		Do ("wait 1.06");
 		ControllerOfGame.Score = 200000;
 		Hit ();
 		Do ("wait 2");
-		Assert.InRange (ControllerOfGame.Score, 200000, 200002);
+		Assert.Equal ((200000, 0), (ControllerOfGame.Score, ControllerOfGame.BonusScore));
 		Assert.Equal ((200000 / 10f, "200000"), (PlayerPrefs.GetFloat ("XP"), PlayerPrefs.GetInt ("BEST").ToString ()));
 		Assert.Empty (GooglePlay.scores);
 	}
