@@ -516,7 +516,7 @@ namespace UnityEngine
 				Send (live ? "OnEnable" : "OnDisable");
 			}
 			if (!active)
-				Routine.all.RemoveAll (r => r.owner == this && !r.invoke);
+				StopAllCoroutines ();
 		}
 	}
 
