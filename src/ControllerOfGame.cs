@@ -98,7 +98,7 @@ public class ControllerOfGame : MonoBehaviour
 
 				gameOverDeaths.text = PlayerPrefs.GetFloat ("Death_Count").ToString ();
 
-				gameOverRoundXP.text = (Score/10).ToString().ToString();
+				gameOverRoundXP.text = (Score/10).ToString();
 
 				UpdateTotalXP ();
 					
