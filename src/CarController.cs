@@ -41,20 +41,20 @@ public class CarController : MonoBehaviour
 				// behind the chicken.
 				if (player.transform.position.y <= spawnPoints[i].transform.position.y)
 				{
-					GameObject pooledObjects = PoolManager.current.GetPooledObject ();
+					GameObject pooledObject = PoolManager.current.GetPooledObject ();
 				
-					if (pooledObjects != null)
+					if (pooledObject != null)
 					{
-						pooledObjects.transform.position = spawnPoints[i].position;
+						pooledObject.transform.position = spawnPoints[i].position;
 						// Cars spawned right of centre face left and cars spawned left of centre
 						// face right.
-						if (pooledObjects.transform.position.x > 0.0f) pooledObjects.transform.rotation = Quaternion.AngleAxis (-90.0f, Vector3.forward);
-						else pooledObjects.transform.rotation = Quaternion.AngleAxis (90.0f, Vector3.forward);
+						if (pooledObject.transform.position.x > 0.0f) pooledObject.transform.rotation = Quaternion.AngleAxis (-90.0f, Vector3.forward);
+						else pooledObject.transform.rotation = Quaternion.AngleAxis (90.0f, Vector3.forward);
 
-						pooledObjects.SetActive(true);
+						pooledObject.SetActive(true);
 
 						// A truck adds half a second before the next spawn point is tried.
-						if (pooledObjects.tag == "Truck")
+						if (pooledObject.tag == "Truck")
 							yield return new WaitForSeconds(0.5f);
 					}
 				}
