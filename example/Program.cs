@@ -1,4 +1,4 @@
-// The start: stands in for the Unity player on a phone. It registers the two scenes, loads the main
+// Stands in for the Unity player on a phone. It registers the two scenes, loads the main
 // menu, then carries out one command a line from standard input and prints the screen after each.
 using System;
 using System.Linq;

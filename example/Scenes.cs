@@ -1,4 +1,4 @@
-// The start does the part of the engine that scene files and touch input do in Unity: it builds the
+// The example does the part of the engine that scene files and touch input do in Unity: it builds the
 // two scenes in code from the real scripts, as their scene files would, and turns commands into the
 // button clicks that call the scripts' public methods. There is no art: clips are named placeholders.
 using System;

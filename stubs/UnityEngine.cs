@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine and UnityEngine.UI), which cannot run here. It has only
-// the members that src/ and the start call, and does plainly what the engine does with them, so the
+// the members that src/ and the example call, and does plainly what the engine does with them, so the
 // game's own scripts really run on it: objects, the script lifecycle, coroutines, frames of 0.02 s,
 // box triggers, scenes, PlayerPrefs in a text file. Audio, GUI and rendering only keep their state.
 using System.Collections;
@@ -132,7 +132,7 @@ namespace UnityEngine
 
 		public static bool GetKeyDown (KeyCode key) => pressed.Contains (key);
 
-		/// <summary>The start presses a key: GetKeyDown is true for the next frame.</summary>
+		/// <summary>The example presses a key: GetKeyDown is true for the next frame.</summary>
 		public static void PressKey (KeyCode key) => pressed.Add (key);
 
 		internal static void EndFrame () => pressed.Clear ();
@@ -175,7 +175,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// The engine's player: scenes registered by the start, loaded at the end of a frame, and the
+	/// The engine's player: scenes registered by the example, loaded at the end of a frame, and the
 	/// frame loop (Start, FixedUpdate and physics, Update, coroutines, OnGUI).
 	/// </summary>
 	public static class Application
@@ -633,7 +633,7 @@ namespace UnityEngine
 		public GUIStyleState normal = new GUIStyleState ();
 	}
 
-	/// <summary>Keeps the labels of the last frame's OnGUI for the start to show.</summary>
+	/// <summary>Keeps the labels of the last frame's OnGUI for the example to show.</summary>
 	public static class GUI
 	{
 		public static readonly List<string> labels = new List<string> ();

@@ -9,8 +9,8 @@ using Xunit;
 
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
-/// <summary>The jobs of shared/JOBS.md, played through the start's scenes as a person plays them.</summary>
-public class JobTests
+/// <summary>The game played through the example's scenes as a person plays them.</summary>
+public class GameTests
 {
 	static GooglePlayManager GooglePlay => GooglePlayManager.instance;
 	static ControllerOfGame Game => Scenes.game;
